@@ -486,11 +486,11 @@ namespace SoilOfficeLibrary.BL
             lengthRowW["Parameter"] = "W";
             for (Int32 index = 0; index < FoundationBreadth_List.Count; index++)
             {
-                weightedAverageGammaRow[index + 1] = FoundationBreadth_List[index];
-                weightedAveragePhiRow[index + 1] = WeightedAverageGamma[index];
-                weightedAverageCRow[index + 1] = WeightedAveragePhi[index];
-                facingSurfaceRow[index + 1] = WeightedAverageC[index];
-                lengthRowW[index + 1] = facingSurface[index];
+                weightedAverageGammaRow[index + 1] = WeightedAverageGamma[index];
+                weightedAveragePhiRow[index + 1] = WeightedAveragePhi[index];
+                weightedAverageCRow[index + 1] = WeightedAverageC[index];
+                facingSurfaceRow[index + 1] = facingSurface[index];
+                lengthRowW[index + 1] = FoundationBreadth_List[index];
             }
             
             AverageOfParameterTable.Rows.Add(weightedAverageGammaRow);
@@ -515,7 +515,10 @@ namespace SoilOfficeLibrary.BL
             // exactly, without binary rounding drift.
             decimal FD = (decimal)(double)D;
             double sigmaGamma = 0;
-            decimal DMinusD = (decimal)(double)(Dw) - FD;
+            // Double.MaxValue (no water table) is past the decimal range, so it is held at
+            // decimal.MaxValue, still below every layer.
+            decimal DwDecimal = Dw < (double)decimal.MaxValue ? (decimal)Dw : decimal.MaxValue;
+            decimal DMinusD = DwDecimal - FD;
 
 
 
@@ -569,7 +572,7 @@ namespace SoilOfficeLibrary.BL
 
                         // If the water table also falls strictly inside the remaining part, it is
                         // cut again into a dry part above Dw and an underwater part below.
-                        if ((decimal)(double)Dw > thickness && (decimal)(double)Dw < thicknessCounter)
+                        if (DwDecimal > thickness && DwDecimal < thicknessCounter)
                         {
                             LayerInfo wetLayer = (LayerInfo)layer.Clone();
                             wetLayer.Thickness = Dw - (double)thickness;
@@ -611,7 +614,7 @@ namespace SoilOfficeLibrary.BL
                         // A sublayer fully below the base is kept whole unless the water table
                         // falls strictly inside it. A water table exactly on a boundary causes no
                         // cut.
-                        if ((decimal)(double)Dw > thickness && (decimal)(double)Dw < thicknessCounter)
+                        if (DwDecimal > thickness && DwDecimal < thicknessCounter)
                         {
                             LayerInfo wetLayer = (LayerInfo)layer.Clone();
                             wetLayer.Thickness = Dw - (double)thickness;
@@ -756,7 +759,7 @@ namespace SoilOfficeLibrary.BL
                             thicknessCounter = esGraphRow[0];
                             thicknessRate = esGraphRow[1];
 
-                            if (esGraphRow[0] > z)
+                            if (esGraphRow[0] >= z)
                             {
                                 isEnd = true;
                                 break;
