@@ -9,4 +9,21 @@ internal sealed class Resources2 {
 
     internal Resources2() {
     }
+    
+    internal static global::System.Resources.ResourceManager ResourceManager {
+        get {
+            if (object.ReferenceEquals(resourceMan, null)) {
+                resourceMan = new global::System.Resources.ResourceManager("Resources2", typeof(Resources2).Assembly);
+            }
+            return resourceMan;
+        }
+    }
+    
+    internal static string QAllowablePositiveError() {
+        return ResourceManager.GetString("QAllowablePositiveError", resourceCulture);
+    }
+    
+    internal static string QAllowableInvalidError() {
+        return ResourceManager.GetString("QAllowableInvalidError", resourceCulture);
+    }
 }
