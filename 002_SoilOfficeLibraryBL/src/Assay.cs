@@ -21,7 +21,7 @@ namespace SoilOfficeLibrary.BL
         private double _Z;
 
         // Settlements under a stress of 1 kPa: settlement is linear in the stress.
-        private double _UnitSettlementCenter, _UnitSettlementCorner, _UnitSettlementAverage;
+        private double _UnitSettlementCenter, _UnitSettlementCorner;
 
         public SoilProject Project { get; set; }
         public double Breadth { get; set; }
@@ -60,19 +60,20 @@ namespace SoilOfficeLibrary.BL
             double es = SoilModulus();
             double centerFlexible = 4 * InfluenceIntegral(Breadth / 2, Length / 2) / es;
             double cornerFlexible = InfluenceIntegral(Breadth, Length) / es;
+            double unitSettlementAverage;
             if (Project.Rigidity == Rigidity.Flexible)
             {
                 // Average of a flexible footing: (2 x centre + corner) / 3, which gives 0.93 of
                 // the centre for a square on a deep elastic layer (0.95 in the exact solution).
                 _UnitSettlementCenter = centerFlexible;
                 _UnitSettlementCorner = cornerFlexible;
-                _UnitSettlementAverage = (2 * centerFlexible + cornerFlexible) / 3;
+                unitSettlementAverage = (2 * centerFlexible + cornerFlexible) / 3;
             }
             else
             {
                 // A rigid footing settles uniformly by 0.93 of a flexible footing's centre
                 // settlement (Das, Principles of Foundation Engineering).
-                _UnitSettlementCenter = _UnitSettlementCorner = _UnitSettlementAverage = 0.93 * centerFlexible;
+                _UnitSettlementCenter = _UnitSettlementCorner = unitSettlementAverage = 0.93 * centerFlexible;
             }
 
             SettlementQ = Project.AllowableSettlement / CalculateSettlement(1);
@@ -81,7 +82,7 @@ namespace SoilOfficeLibrary.BL
             S_QAllowable_Corner = Q_Allowable * _UnitSettlementCorner;
             KS_Center = Q_Allowable / S_QAllowable_Center;
             KS_Corner = Q_Allowable / S_QAllowable_Corner;
-            KS_Average = Q_Allowable / (Q_Allowable * _UnitSettlementAverage);
+            KS_Average = Q_Allowable / (Q_Allowable * unitSettlementAverage);
         }
 
         /// <summary>
