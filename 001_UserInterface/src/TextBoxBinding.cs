@@ -36,9 +36,10 @@ public sealed class CellValidator
             originalBackground = ((TextBlock)this.control).Background;
             originalToolTip = ((TextBlock)this.control).ToolTip;
         }
-        if (this.control is DataGridViewTextBoxColumn)
+        if (this.control is DataGridCell)
         {
-            originalToolTip = ((DataGridViewTextBoxColumn)this.control).ToolTipText;
+            originalBackground = ((DataGridCell)this.control).Background;
+            originalToolTip = ((DataGridCell)this.control).ToolTip;
         }
     }
 
@@ -49,7 +50,15 @@ public sealed class CellValidator
         else if (control is TextBlock)
             return ((TextBlock)control).Text;
         else if (control is DataGridCell)
-            return ((DataGridCell)control).Content.ToString();
+        {
+            // A text column's cell holds a TextBlock, or a TextBox while it is edited.
+            object content = ((DataGridCell)control).Content;
+            if (content is TextBlock)
+                return ((TextBlock)content).Text;
+            if (content is TextBox)
+                return ((TextBox)content).Text;
+            return Convert.ToString(content);
+        }
         return String.Empty;
     }
     private void SetValue(object value) { Value = value; }

@@ -324,6 +324,8 @@ namespace SOFoundation.UserInterface
                     Plotter.Children.Add(new VerticalAxisTitle { Content = string.Format(StringDecoder.DecodeString(-1795843173), MasterWindow.CurrentProject.UnitTitle(Unit.PressureFactor, MasterWindow.CurrentProject.UnitSystem)) });
                 else if (Plotter == ParametricChart)
                     Plotter.Children.Add(new VerticalAxisTitle { Content = string.Format(StringDecoder.DecodeString(-1795843200), MasterWindow.CurrentProject.UnitTitle(Unit.Pressure, MasterWindow.CurrentProject.UnitSystem)) });
+                else if (Plotter == ResultChart)
+                    Plotter.Children.Add(new VerticalAxisTitle { Content = Title.SETTLEMENT.ToString() + " [" + MasterWindow.CurrentProject.UnitTitle(Unit.Length, MasterWindow.CurrentProject.UnitSystem) + "]" });
             }
 
             // These charts use the method stored in the project; the parametric chart uses the
