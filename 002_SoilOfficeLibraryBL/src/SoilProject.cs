@@ -140,10 +140,10 @@ namespace SoilOfficeLibrary.BL
             {
                 layerInfo.SoilProject = newSoilProject;
             }
-            // The EsSetting lists are not serialized with it, so they are set again from this
-            // project after the copy.
-            newSoilProject.EsSetting.FoudationBreadthList = this.EsSetting.FoudationBreadthList;
-            newSoilProject.EsSetting.LBList = this.EsSetting.LBList;
+            // The EsSetting lists are not serialized with it, so they are set again from the
+            // copy's own lists after the copy.
+            newSoilProject.EsSetting.FoudationBreadthList = newSoilProject.FoundationBreadth_List;
+            newSoilProject.EsSetting.LBList = newSoilProject.LB_List;
             return newSoilProject;
         }
 
@@ -937,7 +937,7 @@ namespace SoilOfficeLibrary.BL
                         case UnitSystem.SI:
                             return "KN/m3";
                         case UnitSystem.Metric:
-                            return "kg/m²";
+                            return "t/m3";
                     }
                     break;
                 case Unit.Ks:
@@ -1047,6 +1047,18 @@ namespace SoilOfficeLibrary.BL
                 return false;
 
             if (!Common.DoubleEquals(ErEs, soilProject.ErEs, tolerance))
+                return false;
+            if (!Common.DoubleEquals(StripFactor, soilProject.StripFactor, tolerance))
+                return false;
+            if (!Common.DoubleEquals(AllowableSettlement, soilProject.AllowableSettlement, tolerance))
+                return false;
+            if (!Common.DoubleEquals(AllowableSettlementSpread, soilProject.AllowableSettlementSpread, tolerance))
+                return false;
+            if (!Common.DoubleEquals(AllowableSettlementConinuous, soilProject.AllowableSettlementConinuous, tolerance))
+                return false;
+            if (!Common.DoubleEquals(AllowableSettlementMat, soilProject.AllowableSettlementMat, tolerance))
+                return false;
+            if (Approximate_Options != soilProject.Approximate_Options)
                 return false;
             if (WaterEffect != soilProject.WaterEffect)
                 return false;

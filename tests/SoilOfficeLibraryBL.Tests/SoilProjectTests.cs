@@ -72,6 +72,7 @@ namespace SoilOfficeLibraryBL.Tests
             Assert.True(copy.IsEqual(project, 1e-9));
             Assert.NotSame(project.GraphicLayers[0], copy.GraphicLayers[0]);
             Assert.All(copy.GraphicLayers, layer => Assert.Same(copy, layer.SoilProject));
+            Assert.Same(copy.FoundationBreadth_List, copy.EsSetting.FoudationBreadthList);
         }
 
         [Fact]
