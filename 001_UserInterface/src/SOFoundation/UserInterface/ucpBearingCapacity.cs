@@ -35,12 +35,12 @@ namespace SOFoundation.UserInterface
             MasterWindow = Parent;
             // Must come after InitializeComponent, which assigns the named plotters; before that
             // they are null.
-            _ChartPlotter = new ChartPlotter[] { ShearChart, SettlementChart, ParametricChart, ReducedChart, LoadChart, AllowableChart, ModulusChart, ResultChart };
+            _ChartPlotter = new ChartPlotter[] { AllowableBearingCapacityChart, SettlementChart, ParametricChart, KsAverageChart, KsCenterChart, KsCornerChart, ModulusChart, ResultChart };
             InitUI();
             ShearMethodBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
             WaterEffectBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
-            BreadthBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
-            LoadBox.SelectionChanged += ComboBox_Settlement_L_B_SelectionChanged;
+            ParametricRatioBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
+            SettlementRatioBox.SelectionChanged += ComboBox_Settlement_L_B_SelectionChanged;
         }
 
         // Fields
@@ -62,9 +62,9 @@ namespace SOFoundation.UserInterface
             // stays as typed.
             if (CheckTextBox_Settlement_Pressure(out Temp))
             {
-                SettlementTextBox.Text = MasterWindow.CurrentProject.UnitConvertTo(MasterWindow.CurrentProject.UnitConvertFrom((double)Temp, Unit.Pressure, (UnitSystem)OldUnitSystem), Unit.Pressure, CurrentUnitSystem).ToString();
+                PressureTextBox.Text = MasterWindow.CurrentProject.UnitConvertTo(MasterWindow.CurrentProject.UnitConvertFrom((double)Temp, Unit.Pressure, (UnitSystem)OldUnitSystem), Unit.Pressure, CurrentUnitSystem).ToString();
             }
-            ShearUnitLabel.Content = string.Format("Stress q (at foundation level) [{0}]", MasterWindow.CurrentProject.UnitTitle(Unit.Pressure, MasterWindow.CurrentProject.UnitSystem));
+            PressureLabel.Content = string.Format("Stress q (at foundation level) [{0}]", MasterWindow.CurrentProject.UnitTitle(Unit.Pressure, MasterWindow.CurrentProject.UnitSystem));
             RebuildChartsFromProject(true);
             // Runs after the text has been converted, so it reads the new-unit value; the changed
             // number no longer matches the stored Tag, so the chart is redrawn.
@@ -75,14 +75,14 @@ namespace SOFoundation.UserInterface
         {
             ShearMethodBox.FillWithEnum(typeof(ShearFailureMethod));
             WaterEffectBox.FillWithEnum(typeof(WaterEffect));
-            BreadthBox.FillWithList(MasterWindow.CurrentProject.LB_List);
-            LoadBox.FillWithList(MasterWindow.CurrentProject.LB_List);
+            ParametricRatioBox.FillWithList(MasterWindow.CurrentProject.LB_List);
+            SettlementRatioBox.FillWithList(MasterWindow.CurrentProject.LB_List);
             // Index 0 always holds the ALL entry; the drawing code treats index 0 as every ratio
             // and parses any other item as a double.
-            BreadthBox.Items.Insert(0, Title.ALL.ToString());
-            BreadthBox.SelectedIndex = 0;
-            LoadBox.Items.Insert(0, Title.ALL.ToString());
-            LoadBox.SelectedIndex = 0;
+            ParametricRatioBox.Items.Insert(0, Title.ALL.ToString());
+            ParametricRatioBox.SelectedIndex = 0;
+            SettlementRatioBox.Items.Insert(0, Title.ALL.ToString());
+            SettlementRatioBox.SelectedIndex = 0;
 
             try
             {
@@ -117,50 +117,50 @@ namespace SOFoundation.UserInterface
             // recalculation.
             ShearMethodBox.SelectionChanged -= ComboBox_BearingCapacity_SelectionChanged;
             WaterEffectBox.SelectionChanged -= ComboBox_BearingCapacity_SelectionChanged;
-            BreadthBox.SelectionChanged -= ComboBox_BearingCapacity_SelectionChanged;
-            LoadBox.SelectionChanged -= ComboBox_Settlement_L_B_SelectionChanged;
+            ParametricRatioBox.SelectionChanged -= ComboBox_BearingCapacity_SelectionChanged;
+            SettlementRatioBox.SelectionChanged -= ComboBox_Settlement_L_B_SelectionChanged;
             ShearMethodBox.SelectByValue(MasterWindow.CurrentProject.ShearFailureMethod.ToString());
             WaterEffectBox.SelectByValue(MasterWindow.CurrentProject.WaterEffect.ToString());
-            BreadthBox.FillWithList(MasterWindow.CurrentProject.LB_List);
-            LoadBox.FillWithList(MasterWindow.CurrentProject.LB_List);
-            BreadthBox.Items.Insert(0, Title.ALL.ToString());
-            BreadthBox.SelectedIndex = 0;
-            LoadBox.Items.Insert(0, Title.ALL.ToString());
-            LoadBox.SelectedIndex = 0;
+            ParametricRatioBox.FillWithList(MasterWindow.CurrentProject.LB_List);
+            SettlementRatioBox.FillWithList(MasterWindow.CurrentProject.LB_List);
+            ParametricRatioBox.Items.Insert(0, Title.ALL.ToString());
+            ParametricRatioBox.SelectedIndex = 0;
+            SettlementRatioBox.Items.Insert(0, Title.ALL.ToString());
+            SettlementRatioBox.SelectedIndex = 0;
             ShearMethodBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
             WaterEffectBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
-            BreadthBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
-            LoadBox.SelectionChanged += ComboBox_Settlement_L_B_SelectionChanged;
-            ShearUnitLabel.Content = string.Format("Stress q (at foundation level) [{0}]", MasterWindow.CurrentProject.UnitTitle(Unit.Pressure, MasterWindow.CurrentProject.UnitSystem));
+            ParametricRatioBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
+            SettlementRatioBox.SelectionChanged += ComboBox_Settlement_L_B_SelectionChanged;
+            PressureLabel.Content = string.Format("Stress q (at foundation level) [{0}]", MasterWindow.CurrentProject.UnitTitle(Unit.Pressure, MasterWindow.CurrentProject.UnitSystem));
             // Clearing the Tag makes the next UpdatePressureSum redraw even when the stress and
             // ratio are unchanged.
-            SettlementTextBox.Tag = null;
+            PressureTextBox.Tag = null;
         } // ReloadFromProject
 
         private void ComboBox_BearingCapacity_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // A method change can change the list of ratios, so BreadthBox (which holds B/L
-            // ratios) is rebuilt first.
+            // A method change can change the list of ratios, so ParametricRatioBox is rebuilt
+            // first.
             if (sender == ShearMethodBox)
             {
-                string OldSelectedValue = BreadthBox.SelectedValue.ToString();
-                // Detached so that refilling BreadthBox does not start a second redraw before the
-                // one at the end of this handler.
-                BreadthBox.SelectionChanged -= ComboBox_BearingCapacity_SelectionChanged;
+                string OldSelectedValue = ParametricRatioBox.SelectedValue.ToString();
+                // Detached so that refilling ParametricRatioBox does not start a second redraw
+                // before the one at the end of this handler.
+                ParametricRatioBox.SelectionChanged -= ComboBox_BearingCapacity_SelectionChanged;
                 ShearFailureMethod MethodTemp = (ShearFailureMethod)Enum.Parse(typeof(ShearFailureMethod), ((ListItem)ShearMethodBox.SelectedItem).Value);
                 // Navy_1986 is limited to the ratios 1 and 10; other methods use the project ratio
                 // list.
                 if (MethodTemp == ShearFailureMethod.Navy_1986)
-                    BreadthBox.FillWithList(new List<double> { 1, 10 });
+                    ParametricRatioBox.FillWithList(new List<double> { 1, 10 });
                 else
-                    BreadthBox.FillWithList(MasterWindow.CurrentProject._LB_List);
-                BreadthBox.Items.Insert(0, Title.ALL.ToString());
+                    ParametricRatioBox.FillWithList(MasterWindow.CurrentProject._LB_List);
+                ParametricRatioBox.Items.Insert(0, Title.ALL.ToString());
                 // Keeps the user's ratio if it still exists in the new list; otherwise it falls
                 // back to ALL.
-                BreadthBox.SelectedValue = OldSelectedValue;
-                if (BreadthBox.SelectedValue == null)
-                    BreadthBox.SelectedIndex = 0;
-                BreadthBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
+                ParametricRatioBox.SelectedValue = OldSelectedValue;
+                if (ParametricRatioBox.SelectedValue == null)
+                    ParametricRatioBox.SelectedIndex = 0;
+                ParametricRatioBox.SelectionChanged += ComboBox_BearingCapacity_SelectionChanged;
             }
             InitUIBearingCapacity(true);
         } // ComboBox_BearingCapacity_SelectionChanged
@@ -182,8 +182,8 @@ namespace SOFoundation.UserInterface
                 int BreadthLength = MasterWindow.CurrentProject.FoundationBreadth_List.Count;
                 List<double> LB_RatioCollection = new List<double>();
                 // Index 0 is ALL: every ratio allowed for the selected method is drawn.
-                if (BreadthBox.SelectedIndex != 0)
-                    LB_RatioCollection.Add(double.Parse(BreadthBox.SelectedItem.ToString()));
+                if (ParametricRatioBox.SelectedIndex != 0)
+                    LB_RatioCollection.Add(double.Parse(ParametricRatioBox.SelectedItem.ToString()));
                 else
                     LB_RatioCollection = MethodTemp == ShearFailureMethod.Navy_1986 ? new List<double> { 1, 10 } : MasterWindow.CurrentProject._LB_List;
                 // One x source of breadths is shared by every series; each y array below is filled
@@ -295,13 +295,13 @@ namespace SOFoundation.UserInterface
             // tabs. Any other rigidity shows only the single Ks tab.
             if (MasterWindow.CurrentProject.Rigidity == Rigidity.Flexible)
             {
-                AllowableTab.Visibility = SettlementTab.Visibility = LoadTab.Visibility = Visibility.Visible;
-                ReducedTab.Visibility = Visibility.Collapsed;
+                KsAverageTab.Visibility = KsCenterTab.Visibility = KsCornerTab.Visibility = Visibility.Visible;
+                ModulusTab.Visibility = Visibility.Collapsed;
             }
             else
             {
-                AllowableTab.Visibility = SettlementTab.Visibility = LoadTab.Visibility = Visibility.Collapsed;
-                ReducedTab.Visibility = Visibility.Visible;
+                KsAverageTab.Visibility = KsCenterTab.Visibility = KsCornerTab.Visibility = Visibility.Collapsed;
+                ModulusTab.Visibility = Visibility.Visible;
             }
 
             // Clears each plotter and re-adds its titles, so a unit change also relabels every
@@ -310,15 +310,15 @@ namespace SOFoundation.UserInterface
             {
                 Plotter.RemoveUserElements();
                 Plotter.Children.Add(new HorizontalAxisTitle { Content = Title.FOUNDATION_BREADTH.ToString() });
-                if (Plotter == ShearChart)
+                if (Plotter == AllowableBearingCapacityChart)
                     Plotter.Children.Add(new VerticalAxisTitle { Content = string.Format(StringDecoder.DecodeString(-1795844092), MasterWindow.CurrentProject.UnitTitle(Unit.Pressure, MasterWindow.CurrentProject.UnitSystem)) });
                 else if (Plotter == SettlementChart)
                     Plotter.Children.Add(new VerticalAxisTitle { Content = string.Format(StringDecoder.DecodeString(-1795843083), MasterWindow.CurrentProject.UnitTitle(Unit.Length, MasterWindow.CurrentProject.UnitSystem)) });
-                else if (Plotter == ReducedChart)
+                else if (Plotter == KsAverageChart)
                     Plotter.Children.Add(new VerticalAxisTitle { Content = string.Format(StringDecoder.DecodeString(-1795843112), MasterWindow.CurrentProject.UnitTitle(Unit.PressureFactor, MasterWindow.CurrentProject.UnitSystem)) });
-                else if (Plotter == LoadChart)
+                else if (Plotter == KsCenterChart)
                     Plotter.Children.Add(new VerticalAxisTitle { Content = string.Format(StringDecoder.DecodeString(-1795843121), MasterWindow.CurrentProject.UnitTitle(Unit.PressureFactor, MasterWindow.CurrentProject.UnitSystem)) });
-                else if (Plotter == AllowableChart)
+                else if (Plotter == KsCornerChart)
                     Plotter.Children.Add(new VerticalAxisTitle { Content = string.Format(StringDecoder.DecodeString(-1795843147), MasterWindow.CurrentProject.UnitTitle(Unit.PressureFactor, MasterWindow.CurrentProject.UnitSystem)) });
                 else if (Plotter == ModulusChart)
                     Plotter.Children.Add(new VerticalAxisTitle { Content = string.Format(StringDecoder.DecodeString(-1795843173), MasterWindow.CurrentProject.UnitTitle(Unit.PressureFactor, MasterWindow.CurrentProject.UnitSystem)) });
@@ -393,7 +393,7 @@ namespace SOFoundation.UserInterface
 
                 // The chart order does not matter here; the counting in the check-box handler
                 // applies only to ParametricChart.
-                ShearChart.AddLineGraph(
+                AllowableBearingCapacityChart.AddLineGraph(
                     new CompositeDataSource(BreadthSource, ResultsTemp_BearingCapacity_QB),
                     new Pen(SOColor.Get(LB_Iterator), 3.0),
                     new CircleElementPointMarker { Size = 7.5, Brush = Brushes.Transparent, Fill = SOColor.Get(LB_Iterator) },
@@ -405,19 +405,19 @@ namespace SOFoundation.UserInterface
                     new CircleElementPointMarker { Size = 7.5, Brush = Brushes.Transparent, Fill = SOColor.Get(LB_Iterator) },
                     new PenDescription(string.Format("B/L = {0}", LB_Ratio)));
 
-                LoadChart.AddLineGraph(
+                KsCenterChart.AddLineGraph(
                     new CompositeDataSource(BreadthSource, ResultsTemp_BearingCapacity_KS_Center),
                     new Pen(SOColor.Get(LB_Iterator), 3.0),
                     new CircleElementPointMarker { Size = 7.5, Brush = Brushes.Transparent, Fill = SOColor.Get(LB_Iterator) },
                     new PenDescription(string.Format("B/L = {0}", LB_Ratio)));
 
-                AllowableChart.AddLineGraph(
+                KsCornerChart.AddLineGraph(
                     new CompositeDataSource(BreadthSource, ResultsTemp_BearingCapacity_KS_Corner),
                     new Pen(SOColor.Get(LB_Iterator), 3.0),
                     new CircleElementPointMarker { Size = 7.5, Brush = Brushes.Transparent, Fill = SOColor.Get(LB_Iterator) },
                     new PenDescription(string.Format("B/L = {0}", LB_Ratio)));
 
-                ReducedChart.AddLineGraph(
+                KsAverageChart.AddLineGraph(
                     new CompositeDataSource(BreadthSource, ResultsTemp_BearingCapacity_KS_Average),
                     new Pen(SOColor.Get(LB_Iterator), 3.0),
                     new CircleElementPointMarker { Size = 7.5, Brush = Brushes.Transparent, Fill = SOColor.Get(LB_Iterator) },
@@ -433,11 +433,11 @@ namespace SOFoundation.UserInterface
                     new PenDescription(string.Format("B/L = {0}", LB_Ratio)));
             } // foreach (var LB_Ratio in LB_List)
 
-            ShearChart.Children.Add(new CursorCoordinateGraph());
+            AllowableBearingCapacityChart.Children.Add(new CursorCoordinateGraph());
             SettlementChart.Children.Add(new CursorCoordinateGraph());
-            LoadChart.Children.Add(new CursorCoordinateGraph());
-            AllowableChart.Children.Add(new CursorCoordinateGraph());
-            ReducedChart.Children.Add(new CursorCoordinateGraph());
+            KsCenterChart.Children.Add(new CursorCoordinateGraph());
+            KsCornerChart.Children.Add(new CursorCoordinateGraph());
+            KsAverageChart.Children.Add(new CursorCoordinateGraph());
             ModulusChart.Children.Add(new CursorCoordinateGraph());
             {
                 // Fixes the settlement y-axis to 0 … 110 % of the allowable settlement; for
@@ -473,9 +473,9 @@ namespace SOFoundation.UserInterface
                 {
                     switch (MyCounter / 2)
                     {
-                        case 0: Show = ShowSeriesOne.IsChecked.Value; break;
-                        case 1: Show = ShowSeriesTwo.IsChecked.Value; break;
-                        case 2: Show = ShowSeriesThree.IsChecked.Value; break;
+                        case 0: Show = ShowSettlementBox.IsChecked.Value; break;
+                        case 1: Show = ShowShearBox.IsChecked.Value; break;
+                        case 2: Show = ShowAllowableBox.IsChecked.Value; break;
                     }
                     (Child as PointsGraphBase).Visibility = Show ? Visibility.Visible : Visibility.Hidden;
                     // Wraps at 6 so that each ratio's group maps to the same three check boxes.
@@ -489,8 +489,8 @@ namespace SOFoundation.UserInterface
         } // ComboBox_BearingCapacity_L_B_SelectionChanged
 
         /// <summary>
-        /// A new ratio choice in LoadBox recomputes the settlement chart; the Tag check in
-        /// UpdatePressureSum skips an unchanged input.
+        /// A new ratio choice in SettlementRatioBox recomputes the settlement chart; the Tag check
+        /// in UpdatePressureSum skips an unchanged input.
         /// </summary>
         private void ComboBox_Settlement_L_B_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -503,7 +503,7 @@ namespace SOFoundation.UserInterface
         /// </summary>
         private void TextBox_Settlement_Pressure_LostFocus(object sender, RoutedEventArgs e)
         {
-            SettlementTextBox.LostFocus -= TextBox_Settlement_Pressure_LostFocus;
+            PressureTextBox.LostFocus -= TextBox_Settlement_Pressure_LostFocus;
             UpdatePressureSum(true);
         } // TextBox_Settlement_Pressure_LostFocus
 
@@ -522,7 +522,7 @@ namespace SOFoundation.UserInterface
                     STemp.SelectAll();
                 }));
                 // Attached on each focus and removed by the handler itself.
-                SettlementTextBox.LostFocus += TextBox_Settlement_Pressure_LostFocus;
+                PressureTextBox.LostFocus += TextBox_Settlement_Pressure_LostFocus;
             }
         } // TextBox_Settlement_Pressure_GotFocus
 
@@ -536,24 +536,24 @@ namespace SOFoundation.UserInterface
             Q = null;
             double QTemp;
             string Message;
-            if (double.TryParse(SettlementTextBox.Text.Trim(), out QTemp))
+            if (double.TryParse(PressureTextBox.Text.Trim(), out QTemp))
             {
                 // Zero is rejected, as well as negatives.
                 if (QTemp > 0)
                 {
-                    SettlementTextBox.Background = Brushes.White;
-                    SettlementTextBox.ToolTip = null;
+                    PressureTextBox.Background = Brushes.White;
+                    PressureTextBox.ToolTip = null;
                     Q = QTemp;
                     return true;
                 }
-                SettlementTextBox.ToolTip = Message = Resources2.QAllowablePositiveError();
+                PressureTextBox.ToolTip = Message = Resources2.QAllowablePositiveError();
                 MasterWindow.ShowMessage(Message, MessageType.Warning, 5);
-                SettlementTextBox.Background = MasterWindow.ValidationWarning;
+                PressureTextBox.Background = MasterWindow.ValidationWarning;
                 return false;
             }
-            SettlementTextBox.ToolTip = Message = Resources2.QAllowableInvalidError();
+            PressureTextBox.ToolTip = Message = Resources2.QAllowableInvalidError();
             MasterWindow.ShowMessage(Message, MessageType.Error, 5);
-            SettlementTextBox.Background = MasterWindow.ValidationError;
+            PressureTextBox.Background = MasterWindow.ValidationError;
             return false;
         } // CheckTextBox_Settlement_Pressure
 
@@ -583,16 +583,16 @@ namespace SOFoundation.UserInterface
             if (!CheckTextBox_Settlement_Pressure(out q)) return;
 
             // Checking for avoiding redrawing of graphs.
-            if (SettlementTextBox.Tag != null && LoadBox.Tag != null)
+            if (PressureTextBox.Tag != null && SettlementRatioBox.Tag != null)
             {
                 // Skips the redraw when both the stress and the ratio choice match the last drawn
                 // values.
-                if (((double)SettlementTextBox.Tag).Equals(q) && LoadBox.Tag.ToString() == LoadBox.SelectedValue as string)
+                if (((double)PressureTextBox.Tag).Equals(q) && SettlementRatioBox.Tag.ToString() == SettlementRatioBox.SelectedValue as string)
                     return;
             }
             // Stores the input that this draw is for, used by the check above.
-            SettlementTextBox.Tag = q;
-            LoadBox.Tag = LoadBox.SelectedValue;
+            PressureTextBox.Tag = q;
+            SettlementRatioBox.Tag = SettlementRatioBox.SelectedValue;
 
             try
             {
@@ -609,8 +609,8 @@ namespace SOFoundation.UserInterface
 
                 // Index 0 is ALL: every project ratio.
                 List<double> LB_RatioCollection = new List<double>();
-                if (LoadBox.SelectedIndex != 0)
-                    LB_RatioCollection.Add(double.Parse(LoadBox.SelectedItem.ToString()));
+                if (SettlementRatioBox.SelectedIndex != 0)
+                    LB_RatioCollection.Add(double.Parse(SettlementRatioBox.SelectedItem.ToString()));
                 else
                     LB_RatioCollection = MasterWindow.CurrentProject.LB_List;
                 LB_Iterator = 0;
