@@ -400,8 +400,8 @@ namespace SoilOfficeLibrary.BL
 
             for (Int32 index = 0; index < count; index++)
             {
-                double w, weightedGamma, weightedC, weightedPhi;
-                weightedGamma = weightedC = 0;
+                double w, weightedGamma, weightedPhi;
+                weightedGamma = 0;
                 w = 0;
                 // Iteration starts from the friction angle of the first layer below the footing.
                 weightedPhi = CalculatedLayers[0].Phi_U;
@@ -422,14 +422,14 @@ namespace SoilOfficeLibrary.BL
                         if (w > layer.Thickness)
                         {
                             sigmaTanPhi +=
-                                    layer.Thickness * Math.Tan((double)layer.Phi_U * Math.PI / 180);
+                                    layer.Thickness * Math.Tan(layer.Phi_U * Math.PI / 180);
                             w = w - layer.Thickness;
                         }
                         else
                         {
                             // The layer containing the failure depth adds only the part above that
                             // depth, and the loop ends there.
-                            sigmaTanPhi += w * Math.Tan((double)layer.Phi_U * Math.PI / 180);
+                            sigmaTanPhi += w * Math.Tan(layer.Phi_U * Math.PI / 180);
                             // The averaged angle feeds the next pass. If the layers are thinner in
                             // total than w, the angle keeps its previous value.
                             weightedPhi = Math.Atan(sigmaTanPhi / weightedGamma) * 180 / Math.PI;
@@ -513,12 +513,11 @@ namespace SoilOfficeLibrary.BL
             CalculatedLayers = new List<LayerInfo>();
             // Depths are compared as decimals so that sums of sublayer thicknesses meet D and Dw
             // exactly, without binary rounding drift.
-            decimal FD = (decimal)(double)D;
+            decimal FD = (decimal)D;
             double sigmaGamma = 0;
             // Double.MaxValue (no water table) is past the decimal range, so it is held at
             // decimal.MaxValue, still below every layer.
             decimal DwDecimal = Dw < (double)decimal.MaxValue ? (decimal)Dw : decimal.MaxValue;
-            decimal DMinusD = DwDecimal - FD;
 
 
 
@@ -531,18 +530,18 @@ namespace SoilOfficeLibrary.BL
             {
                 // A layer whose bottom is above the footing adds only to the overburden and gives
                 // no calculated layer.
-                if ((decimal)(double)layer.Depth < FD)
+                if ((decimal)layer.Depth < FD)
                 {
                     sigmaGamma += layer.Thickness * layer.Gamma;
-                    calculatedLayersThickness += (decimal)(double)layer.Thickness;
+                    calculatedLayersThickness += (decimal)layer.Thickness;
                     continue;
                 }
 
                 // Sublayers have equal thickness. Example: a 3 m layer with 4 sublayers gives 0.75
                 // m each. A SublayerCount of 0 makes this a division by zero.
-                decimal divedePerThickness = (decimal)(double)(layer.Thickness / layer.SublayerCount);
+                decimal divedePerThickness = (decimal)(layer.Thickness / layer.SublayerCount);
 
-                decimal thickness = (decimal)(double)(layer.Depth - layer.Thickness);
+                decimal thickness = (decimal)(layer.Depth - layer.Thickness);
                 decimal thicknessCounter = thickness + divedePerThickness;
 
                 // Once a top is at or below Dw, every later sublayer is underwater. The flag is
@@ -582,9 +581,9 @@ namespace SoilOfficeLibrary.BL
                             // order. LayerNo runs on across all pieces.
                             wetLayer.LayerNumberTitle = String.Format("{0} / {1}", layer.LayerNo, diviedLayerCounter++);
                             wetLayer.Underwater = isLayerUnderWater;
-                            calculatedLayersThickness += (decimal)(double)wetLayer.Thickness;
+                            calculatedLayersThickness += (decimal)wetLayer.Thickness;
                             isLayerUnderWater = true;
-                            thickness = (decimal)(double)Dw;
+                            thickness = (decimal)Dw;
                             CalculatedLayers.Add(wetLayer);
 
 
@@ -594,7 +593,7 @@ namespace SoilOfficeLibrary.BL
                             wetLayer2.LayerNo = layerCounter++;
                             wetLayer2.LayerNumberTitle = String.Format("{0} / {1}", layer.LayerNo, diviedLayerCounter++);
                             wetLayer2.Underwater = isLayerUnderWater;
-                            calculatedLayersThickness += (decimal)(double)wetLayer2.Thickness;
+                            calculatedLayersThickness += (decimal)wetLayer2.Thickness;
                             CalculatedLayers.Add(wetLayer2);
                         }
                         else
@@ -605,7 +604,7 @@ namespace SoilOfficeLibrary.BL
                             wetLayer.LayerNo = layerCounter++;
                             wetLayer.LayerNumberTitle = String.Format("{0} / {1}", layer.LayerNo, diviedLayerCounter++);
                             wetLayer.Underwater = isLayerUnderWater;
-                            calculatedLayersThickness += (decimal)(double)wetLayer.Thickness;
+                            calculatedLayersThickness += (decimal)wetLayer.Thickness;
                             CalculatedLayers.Add(wetLayer);
                         }
                     }
@@ -624,9 +623,9 @@ namespace SoilOfficeLibrary.BL
                             wetLayer.Underwater = isLayerUnderWater;
 
 
-                            calculatedLayersThickness += (decimal)(double)wetLayer.Thickness;
+                            calculatedLayersThickness += (decimal)wetLayer.Thickness;
                             isLayerUnderWater = true;
-                            thickness = (decimal)(double)Dw;
+                            thickness = (decimal)Dw;
                             CalculatedLayers.Add(wetLayer);
 
 
@@ -636,7 +635,7 @@ namespace SoilOfficeLibrary.BL
                             wetLayer2.LayerNo = layerCounter++;
                             wetLayer2.LayerNumberTitle = String.Format("{0} / {1}", layer.LayerNo, diviedLayerCounter++);
                             wetLayer2.Underwater = isLayerUnderWater;
-                            calculatedLayersThickness += (decimal)(double)wetLayer2.Thickness;
+                            calculatedLayersThickness += (decimal)wetLayer2.Thickness;
                             CalculatedLayers.Add(wetLayer2);
                         }
                         else
@@ -647,7 +646,7 @@ namespace SoilOfficeLibrary.BL
                             wetLayer.LayerNo = layerCounter++;
                             wetLayer.LayerNumberTitle = String.Format("{0} / {1}", layer.LayerNo, diviedLayerCounter++);
                             wetLayer.Underwater = isLayerUnderWater;
-                            calculatedLayersThickness += (decimal)(double)wetLayer.Thickness;
+                            calculatedLayersThickness += (decimal)wetLayer.Thickness;
                             CalculatedLayers.Add(wetLayer);
                         }
                     }
@@ -661,7 +660,7 @@ namespace SoilOfficeLibrary.BL
                     // The last sublayer ends at the layer's recorded Depth, so rounding in the
                     // equal split cannot leave a gap or an overlap.
                     if (sublayerCounter == layer.SublayerCount - 2)
-                        thicknessCounter = (decimal)(double)layer.Depth;
+                        thicknessCounter = (decimal)layer.Depth;
                 }
             }
 
@@ -675,7 +674,7 @@ namespace SoilOfficeLibrary.BL
             // absolute depth before the shift.
             foreach (LayerInfo layer in CalculatedLayers)
             {
-                layerThicknessCounter = (decimal)(double)layer.Depth;
+                layerThicknessCounter = (decimal)layer.Depth;
                 layer.Depth -= D;
                 lastFake = layer;
             }

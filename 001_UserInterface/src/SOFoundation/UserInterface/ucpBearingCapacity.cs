@@ -357,8 +357,7 @@ namespace SOFoundation.UserInterface
                     };
                     Sample.CalcZ();
                     Sample.CalcShear(MethodTemp);
-                    double result = Sample.Q_Allowable;
-                    ResultsTemp_BearingCapacity_Q_All[iterator] = MasterWindow.CurrentProject.UnitConvertTo(result, Unit.Pressure, MasterWindow.CurrentProject.UnitSystem);
+                    ResultsTemp_BearingCapacity_Q_All[iterator] = MasterWindow.CurrentProject.UnitConvertTo(Sample.Q_Allowable, Unit.Pressure, MasterWindow.CurrentProject.UnitSystem);
                     // The settlement under the allowable stress is taken at the centre or the
                     // corner, depending on the project's EffectLocation.
                     ResultsTemp_Settlement[iterator] = MasterWindow.CurrentProject.UnitConvertTo(MasterWindow.CurrentProject.EffectLocation == EffectLocation.Center ? Sample.S_QAllowable_Center : Sample.S_QAllowable_Corner, Unit.Length, MasterWindow.CurrentProject.UnitSystem);
