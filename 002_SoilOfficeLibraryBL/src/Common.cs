@@ -15,7 +15,7 @@ namespace SoilOfficeLibrary.BL
         /// <summary>
         /// The key project files are encrypted with.
         /// </summary>
-        public static readonly byte[] m = SHA256.HashData(Encoding.UTF8.GetBytes("SoilOfficeLibrary.BL.SoilProject"));
+        public static readonly byte[] ProjectFileKey = SHA256.HashData(Encoding.UTF8.GetBytes("SoilOfficeLibrary.BL.SoilProject"));
 
         private const int NonceSize = 12;
         private const int TagSize = 16;

@@ -153,7 +153,7 @@ namespace SoilOfficeLibrary.BL
         /// </summary>
         public void Save(string path)
         {
-            System.IO.File.WriteAllBytes(path, Common.EncryptByteArray(Common.XmlSerializeObject(this), Common.m));
+            System.IO.File.WriteAllBytes(path, Common.EncryptByteArray(Common.XmlSerializeObject(this), Common.ProjectFileKey));
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace SoilOfficeLibrary.BL
         /// </summary>
         public static SoilProject Load(byte[] sofFileContent)
         {
-            var tmp = Common.xmlDeserializeObject<SoilProject>(Common.DecryptByteArray(sofFileContent, Common.m));
+            var tmp = Common.xmlDeserializeObject<SoilProject>(Common.DecryptByteArray(sofFileContent, Common.ProjectFileKey));
             foreach (LayerInfo layerInfo in tmp.GraphicLayers)
             {
                 layerInfo.SoilProject = tmp;
@@ -400,13 +400,13 @@ namespace SoilOfficeLibrary.BL
 
             for (Int32 index = 0; index < count; index++)
             {
-                double w, weightedGamma, weightedPhi;
-                weightedGamma = 0;
+                double w, failureDepth, weightedPhi;
+                failureDepth = 0;
                 w = 0;
                 // Iteration starts from the friction angle of the first layer below the footing.
                 weightedPhi = CalculatedLayers[0].Phi_U;
 
-                double L = FoundationBreadth_List[index];
+                double breadth = FoundationBreadth_List[index];
                 // Ten fixed-point passes. Depth depends on the averaged angle, and the averaged
                 // angle depends on depth.
                 int m = 10;
@@ -415,7 +415,7 @@ namespace SoilOfficeLibrary.BL
                 {
                     // Failure depth w = 0.5·B·tan(45 + φ/2). Example: B 2 and φ 30 give 0.5·2·tan
                     // 60 = 1.73.
-                    w = weightedGamma = 0.5 * L * Math.Tan(Common.DegreeToRadian(45 + weightedPhi / 2.0));
+                    w = failureDepth = 0.5 * breadth * Math.Tan(Common.DegreeToRadian(45 + weightedPhi / 2.0));
                     Double sigmaTanPhi = 0;
                     foreach (LayerInfo layer in CalculatedLayers)
                     {
@@ -432,12 +432,12 @@ namespace SoilOfficeLibrary.BL
                             sigmaTanPhi += w * Math.Tan(layer.Phi_U * Math.PI / 180);
                             // The averaged angle feeds the next pass. If the layers are thinner in
                             // total than w, the angle keeps its previous value.
-                            weightedPhi = Math.Atan(sigmaTanPhi / weightedGamma) * 180 / Math.PI;
+                            weightedPhi = Math.Atan(sigmaTanPhi / failureDepth) * 180 / Math.PI;
                             break;
                         }
                     }
                 }
-                facingSurface[index] = weightedGamma;
+                facingSurface[index] = failureDepth;
                 WeightedAveragePhi[index] = weightedPhi;
 
 
@@ -446,7 +446,7 @@ namespace SoilOfficeLibrary.BL
 
                 // Unit weight and cohesion are averaged by thickness over the final failure depth
                 // from the last pass.
-                w = weightedGamma;
+                w = failureDepth;
                 foreach (LayerInfo layer in CalculatedLayers)
                 {
                     if (w > layer.Thickness)
@@ -461,10 +461,10 @@ namespace SoilOfficeLibrary.BL
                         // An average is written only when the failure depth ends inside a layer.
                         // Otherwise the entry stays 0. The deep closing layer added in
                         // CalcPressureDistribution normally prevents that.
-                        WeightedAverageGamma[index] = sigma / weightedGamma;
+                        WeightedAverageGamma[index] = sigma / failureDepth;
 
                         sigma_c += w * layer.c_U;
-                        WeightedAverageC[index] = sigma_c / weightedGamma;
+                        WeightedAverageC[index] = sigma_c / failureDepth;
                         break;
                     }
                 }
